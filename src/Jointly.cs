@@ -91,7 +91,7 @@ namespace HttpHelper
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static String Decrypt(String str)
         {
-            if (str.Length > 14)
+            if (str.Length >= 14)
             {
                 int forLen = TextToInt(str[0]);
                 int ranNumLen = TextToInt(str[1]);
