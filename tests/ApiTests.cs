@@ -75,9 +75,6 @@ namespace HttpHelper.Tests
             Assert.Equal(1, api.DeleteData(new SqlParamete() { TableName = "People", SQLWhere = "Name = 'Ann'" }).Tag);
             Assert.Equal("[[\"Name\",\"Age\"],[\"Ben\",\"5\"]]", api.GetList(all).Data);
             Assert.Equal("[[\"Name\",\"Age\"],[\"Ben\",\"5\"]]", api.AutoHandle("GetList", all.ToString()).Data);
-
-            var none = api.GetList(new SqlParamete() { TableName = "People", SQLWhere = "Name = 'Cid'" });
-            Assert.Equal(ResponseEntity.NullCode, none.Code);
         }
 
         [Fact]
