@@ -151,6 +151,7 @@ namespace HttpHelper
                 ResponseEntity result = new ResponseEntity() { Data = "Žò ø¡ü£¡Ž"+httpRequest.Address.ToString()+"ŽÃ Ðéö¨úŽ", Message = e.Message };
                 stream.Close();
                 stream.Dispose();
+                httpRequest = null;
                 return result.ToString();
             }
 
@@ -158,21 +159,22 @@ namespace HttpHelper
             HttpWebResponse response = null;
             Stream stream1 = null;
             StreamReader reader = null;
-            if (stream != null)
-            {
-                stream.Position = 0;
-                strStream = httpRequest.GetRequestStream();
-                byte[] buffer = new byte[1024];
-                int bytesRead = 0;
-                while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) != 0) strStream.Write(buffer, 0, bytesRead);
-                stream.Close();
-                stream.Dispose();
-            }
-
             String resultJson = "";
             try
             {
                 httpRequest.ProtocolVersion = HttpVersion.Version10;
+                if (stream != null)
+                {
+                    stream.Position = 0;
+                    strStream = httpRequest.GetRequestStream();
+                    byte[] buffer = new byte[1024];
+                    int bytesRead = 0;
+                    while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) != 0) strStream.Write(buffer, 0, bytesRead);
+                    strStream.Close();
+                    stream.Close();
+                    stream.Dispose();
+                }
+
                 response = (HttpWebResponse)httpRequest.GetResponse();
                 stream1 = response.GetResponseStream();
                 reader = new StreamReader(stream1, Encoding.GetEncoding("utf-8"));

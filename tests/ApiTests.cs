@@ -102,7 +102,10 @@ namespace HttpHelper.Tests
                 new UploadEntity() { Key = "note", Value = "hello" },
                 new UploadEntity() { Key = "photo", FilePath = file }
             };
-            var answer = new HttpSendWebMan("Files").UpLoadFiles(items, "7\\Albums");
+            var api = new HttpSendWebMan("Files");
+            var gone = new List<UploadEntity>() { new UploadEntity() { Key = "gone", FilePath = file + ".gone" } };
+            Assert.True(api.UpLoadFiles(gone).IsError());
+            var answer = api.UpLoadFiles(items, "7\\Albums");
             File.Delete(file);
 
             Assert.False(answer.IsError(), answer.Message);
@@ -119,6 +122,11 @@ namespace HttpHelper.Tests
             Assert.True(answer.IsError());
             Assert.Equal(url, answer.Data);
             Assert.NotEqual(new ResponseEntity().Message, answer.Message);
+
+            var items = new List<UploadEntity>() { new UploadEntity() { Key = "note", Value = "hello" } };
+            var upload = ResponseEntity.ToModel(new HttpHelper(url).UpLoadFileS(items));
+            Assert.True(upload.IsError());
+            Assert.Equal(url, upload.Data);
         }
     }
 }
