@@ -25,7 +25,8 @@ namespace HttpHelper
                 if (str != "" && Regex.IsMatch(str, "^[-]?[0-9]{1,10}$"))
                 {
                     Match match = Regex.Match(str, "[-]?[0-9]{1,10}"); 
-                    return int.Parse(match.Value);
+                    int num;
+                    if (int.TryParse(match.Value, out num)) return num;
                 } 
             }
             return 0;
@@ -41,7 +42,7 @@ namespace HttpHelper
             if (obj != null)
             {
                 string str = obj.ToString();
-                if (str != "" && Regex.IsMatch(str, @"^([0-9]*[.]?[0-9])+$"))
+                if (str != "" && Regex.IsMatch(str, @"^[0-9]*([.][0-9]+)?$"))
                 {
                     Match match = Regex.Match(str, "([0-9]*[.]?[0-9])+");
                     double num = double.Parse(match.Value);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Threading.Tasks;
 using System.Web.Script.Serialization;
 using Xunit;
 
@@ -15,8 +16,13 @@ namespace HttpHelper.Tests
             Assert.Equal(0, Jointly.TextToInt("12a"));
             Assert.Equal(0, Jointly.TextToInt(""));
             Assert.Equal(0, Jointly.TextToInt(null));
+            Assert.Equal(0, Jointly.TextToInt("9999999999"));
             Assert.Equal(1.52, Jointly.TextToNum("1.515515", 2));
             Assert.Equal(0, Jointly.TextToNum("1.5x"));
+            Assert.Equal(0, Jointly.TextToNum("1.2.3"));
+            var longText = Task.Run(() => Jointly.TextToNum(new string('1', 40) + "x"));
+            Assert.True(longText.Wait(5000));
+            Assert.Equal(0, longText.Result);
         }
 
         [Fact]
