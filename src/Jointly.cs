@@ -61,7 +61,7 @@ namespace HttpHelper
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static String Encrypt(String str)
         {
-            if (str.Length>2)
+            if (str.Trim().Length>2)
             {
                 str = str.Trim();
                 char[] chars = str.ToCharArray();

@@ -31,6 +31,7 @@ namespace HttpHelper.Tests
             foreach (string text in new[] { "HttpHelper", "a b c d", "Tokens & Names 123" })
                 Assert.Equal(text, Jointly.Decrypt(Jointly.Encrypt(text)));
             Assert.Equal("ab", Jointly.Encrypt("ab"));
+            Assert.Equal("ab ", Jointly.Encrypt("ab "));
             // The random part is 3 or 4 digits, so a 3-character text encrypts to 14 or 15 characters.
             for (int i = 0; i < 400; i++)
                 Assert.Equal("abc", Jointly.Decrypt(Jointly.Encrypt("abc")));
