@@ -125,10 +125,15 @@ namespace HttpHelper
 
             string[] Words = test.Split('|');
             var msgTemp = msg;
-            for (int i = 0; i < Words.Length; i++)
+            string before;
+            do
             {
-                msgTemp = msgTemp.Replace(Words[i], "");
-            }
+                before = msgTemp;
+                for (int i = 0; i < Words.Length; i++)
+                {
+                    msgTemp = Regex.Replace(msgTemp, Regex.Escape(Words[i]), "", RegexOptions.IgnoreCase);
+                }
+            } while (msgTemp != before);
 
             return msgTemp;
         }

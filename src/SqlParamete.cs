@@ -10,6 +10,7 @@ namespace HttpHelper
         private string[] values;
         private string showField;
         private string sqlWhere;
+        private string groupBy;
         private string orderBy;
 
         public string TableName
@@ -67,7 +68,13 @@ namespace HttpHelper
             [MethodImpl(MethodImplOptions.NoInlining)]
             set { sqlWhere = Jointly.SqlBadWords(value); }
         }
-        public string GroupBy { get; set; }
+        public string GroupBy
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return groupBy; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { groupBy = Jointly.SqlBadWords(value); }
+        }
         public string OrderBy
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

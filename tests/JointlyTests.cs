@@ -42,6 +42,7 @@ namespace HttpHelper.Tests
         {
             Assert.Equal("a  b  c  d", Jointly.SqlBadWords("a FROM b UNION c -- <d>"));
             Assert.Equal("a--b", Jointly.SqlBadWords("a--b"));
+            Assert.Equal("a  b  c", Jointly.SqlBadWords("a from b FRUNIONOM c"));
             Assert.Null(Jointly.SqlBadWords(null));
 
             var parameters = new SqlParamete()
@@ -51,6 +52,7 @@ namespace HttpHelper.Tests
                 Values = new[] { "<b>Ann" },
                 ShowField = "NameFROM",
                 SQLWhere = "Age = 3 --",
+                GroupBy = "Name<>",
                 OrderBy = "Name/Age"
             };
             var back = parameters.ToModel<SqlParamete>(parameters.ToString());
@@ -61,6 +63,7 @@ namespace HttpHelper.Tests
                 Assert.Equal(new[] { "bAnn" }, read.Values);
                 Assert.Equal("Name", read.ShowField);
                 Assert.Equal("Age = 3 ", read.SQLWhere);
+                Assert.Equal("Name", read.GroupBy);
                 Assert.Equal("NameAge", read.OrderBy);
             }
         }
