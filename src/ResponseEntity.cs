@@ -23,7 +23,7 @@ namespace HttpHelper
 
         static ResponseEntity()
         {
-            jss = new JavaScriptSerializer();
+            jss = new JavaScriptSerializer() { MaxJsonLength = int.MaxValue };
         }
 
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Web.Script.Serialization;
 using Xunit;
@@ -25,6 +26,19 @@ namespace HttpHelper.Tests
             back.Code = 100;
             Assert.Null(back.ToModel<List<int>>());
             Assert.Equal(0, new ResponseEntity().ToModel<int>());
+
+            var fresh = AppDomain.CreateDomain("fresh", null, AppDomain.CurrentDomain.SetupInformation);
+            fresh.DoCallBack(ParseLargeAnswer);
+            AppDomain.Unload(fresh);
+        }
+
+        /// <summary>
+        /// Runs in a new AppDomain, where no ResponseEntity has been built before the static ToModel.
+        /// </summary>
+        static void ParseLargeAnswer()
+        {
+            string large = new string('x', 3000000);
+            Assert.Equal(large, ResponseEntity.ToModel("{\"Data\":\"" + large + "\"}").Data);
         }
 
         [Fact]
