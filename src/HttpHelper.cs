@@ -22,8 +22,6 @@ namespace HttpHelper
         [MethodImpl(MethodImplOptions.NoInlining)]
         public HttpHelper(string HttpUrl)
         {
-            httpRequest = null;
-
             ContentType = "application/json;charset=utf-8";
             Method = "POST";
             TimeOut = 30000;
@@ -52,10 +50,10 @@ namespace HttpHelper
                 throw new Exception("ŠÉÌ÷Ö¡ÞŽÖ°çŸã£úŽ");
             }
 
-            String reslutJson = "";
-            Stream strStream = null;
+            String resultJson = "";
+            Stream requestStream = null;
             HttpWebResponse response = null;
-            Stream stream = null;
+            Stream responseStream = null;
             StreamReader reader = null;
             if (httpRequest == null) httpRequest = (HttpWebRequest)WebRequest.Create(url);
             try
@@ -64,34 +62,34 @@ namespace HttpHelper
                 httpRequest.ContentType = ContentType;
                 httpRequest.Timeout = TimeOut;
 
-                strStream = httpRequest.GetRequestStream();
+                requestStream = httpRequest.GetRequestStream();
                 //üÍòòÚìÿ
                 if (!string.IsNullOrWhiteSpace(data))
                 {
                     byte[] dataArray = Encoding.UTF8.GetBytes(data);
-                    strStream.Write(dataArray, 0, dataArray.Length);
+                    requestStream.Write(dataArray, 0, dataArray.Length);
                 }
-                strStream.Close();
+                requestStream.Close();
 
                 response = (HttpWebResponse)httpRequest.GetResponse();
-                stream = response.GetResponseStream();
-                reader = new StreamReader(stream,Encoding.GetEncoding("utf-8"));
-                reslutJson = reader.ReadToEnd();
+                responseStream = response.GetResponseStream();
+                reader = new StreamReader(responseStream,Encoding.GetEncoding("utf-8"));
+                resultJson = reader.ReadToEnd();
             }
             catch (Exception e)
             {
                 ResponseEntity result = new ResponseEntity() { Data = httpRequest.Address.ToString(), Message = e.Message };
-                reslutJson = result.ToString();
+                resultJson = result.ToString();
             }
             finally
             {
                 if (response != null) response.Close();
-                if (strStream != null) strStream.Close();
+                if (requestStream != null) requestStream.Close();
                 if (reader != null) reader.Close();
-                if (stream != null) stream.Close();
-                if (httpRequest != null) httpRequest = null;
+                if (responseStream != null) responseStream.Close();
+                httpRequest = null;
             }
-            return reslutJson;
+            return resultJson;
         }
 
         /// <summary>
@@ -120,18 +118,18 @@ namespace HttpHelper
             "\r\nContent-Disposition: form-data; name=\"{0}\"\r\n\r\n{1}\r\n";
             byte[] footer = Encoding.UTF8.GetBytes("\r\n--" + boundary + "--\r\n");
 
-            MemoryStream stream = new MemoryStream();
+            MemoryStream formStream = new MemoryStream();
             try
             {
                 foreach (var item in formItems)
                 {
                     var itemString = string.Format(item.IsFile ? formdataImage : formdata, item.Key, item.Value);
                     byte[] itemBytes = null;
-                    if (stream.Length == 0)
+                    if (formStream.Length == 0)
                         itemBytes = Encoding.UTF8.GetBytes(itemString.Substring(2, itemString.Length - 2));
                     else
                         itemBytes = Encoding.UTF8.GetBytes(itemString);
-                    stream.Write(itemBytes, 0, itemBytes.Length);
+                    formStream.Write(itemBytes, 0, itemBytes.Length);
                     if (item.IsFile)
                     {
                         byte[] fileBytes = new byte[1024];
@@ -139,45 +137,45 @@ namespace HttpHelper
                         FileStream fileStream = new FileStream(item.FilePath, FileMode.Open, FileAccess.Read);
                         while ((bytesRead = fileStream.Read(fileBytes, 0, fileBytes.Length)) != 0)
                         {
-                            stream.Write(fileBytes, 0, bytesRead);
+                            formStream.Write(fileBytes, 0, bytesRead);
                         }
                         fileStream.Dispose();
                     }
                 }
-                stream.Write(footer, 0, footer.Length);
+                formStream.Write(footer, 0, footer.Length);
             }
             catch (Exception e)
             {
                 ResponseEntity result = new ResponseEntity() { Data = "Žò ø¡ü£¡Ž"+httpRequest.Address.ToString()+"ŽÃ Ðéö¨úŽ", Message = e.Message };
-                stream.Close();
-                stream.Dispose();
+                formStream.Close();
+                formStream.Dispose();
                 httpRequest = null;
                 return result.ToString();
             }
 
-            Stream strStream = null;
+            Stream requestStream = null;
             HttpWebResponse response = null;
-            Stream stream1 = null;
+            Stream responseStream = null;
             StreamReader reader = null;
             String resultJson = "";
             try
             {
                 httpRequest.ProtocolVersion = HttpVersion.Version10;
-                if (stream != null)
+                if (formStream != null)
                 {
-                    stream.Position = 0;
-                    strStream = httpRequest.GetRequestStream();
+                    formStream.Position = 0;
+                    requestStream = httpRequest.GetRequestStream();
                     byte[] buffer = new byte[1024];
                     int bytesRead = 0;
-                    while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) != 0) strStream.Write(buffer, 0, bytesRead);
-                    strStream.Close();
-                    stream.Close();
-                    stream.Dispose();
+                    while ((bytesRead = formStream.Read(buffer, 0, buffer.Length)) != 0) requestStream.Write(buffer, 0, bytesRead);
+                    requestStream.Close();
+                    formStream.Close();
+                    formStream.Dispose();
                 }
 
                 response = (HttpWebResponse)httpRequest.GetResponse();
-                stream1 = response.GetResponseStream();
-                reader = new StreamReader(stream1, Encoding.GetEncoding("utf-8"));
+                responseStream = response.GetResponseStream();
+                reader = new StreamReader(responseStream, Encoding.GetEncoding("utf-8"));
                 resultJson = reader.ReadToEnd();
             }
             catch (Exception e)
@@ -188,10 +186,10 @@ namespace HttpHelper
             finally
             {
                 if (response != null) response.Close();
-                if (strStream != null) strStream.Close();
+                if (requestStream != null) requestStream.Close();
                 if (reader != null) reader.Close();
-                if (stream1 != null) stream1.Close();
-                if (httpRequest != null) httpRequest = null;
+                if (responseStream != null) responseStream.Close();
+                httpRequest = null;
             }
             return resultJson;
         }
