@@ -71,8 +71,8 @@ namespace HttpHelper
                 {
                     if (chars[i] < 256)
                     {
-                        strInt[i] = (400 + (int)chars[i]).ToString();
-                        strInt[i] = strInt[i].Substring(2) + strInt[i][0].ToString() + strInt[i][1].ToString();
+                        strInt[i] = (400 + chars[i]).ToString();
+                        strInt[i] = strInt[i].Substring(2) + strInt[i][0] + strInt[i][1];
                     }
                     else MessageBox.Show("Í¢¤õÍì÷ýÁ¼±¡ÛÏú¡Ò¢¤õÍì÷¯ßÞËÇ¡ðÒ¡¤");
                 }
@@ -119,19 +119,18 @@ namespace HttpHelper
         public static string SqlBadWords(string msg)
         {
             if (msg == null || msg.Length < 5) return msg;
-            string test = msg.Replace("@", "[at]");
-            test = "INSERT|ï¼³ï¼¹ï¼³ï¼´ï¼¥ï¼­|ï¼³ï¼¥ï¼¬ï¼¥ï¼£ï¼´|ï¼¯ï¼²|ï¼«ï¼©ï¼¬ï¼¬|UPDATE|DELETE|TRUNCATE|" +
+            string wordList = "INSERT|ï¼³ï¼¹ï¼³ï¼´ï¼¥ï¼­|ï¼³ï¼¥ï¼¬ï¼¥ï¼£ï¼´|ï¼¯ï¼²|ï¼«ï¼©ï¼¬ï¼¬|UPDATE|DELETE|TRUNCATE|" +
                 "FROM|TABLE|UNION|--|/|<|>";
 
-            string[] Words = test.Split('|');
+            string[] words = wordList.Split('|');
             var msgTemp = msg;
             string before;
             do
             {
                 before = msgTemp;
-                for (int i = 0; i < Words.Length; i++)
+                for (int i = 0; i < words.Length; i++)
                 {
-                    msgTemp = Regex.Replace(msgTemp, Regex.Escape(Words[i]), "", RegexOptions.IgnoreCase);
+                    msgTemp = Regex.Replace(msgTemp, Regex.Escape(words[i]), "", RegexOptions.IgnoreCase);
                 }
             } while (msgTemp != before);
 
@@ -146,20 +145,20 @@ namespace HttpHelper
             if (table != null && table.Rows.Count > 0)
             {
                 var jss = new JavaScriptSerializer() { MaxJsonLength = int.MaxValue };
-                List<string[]> a = new List<string[]>();
-                int columsLen = table.Columns.Count;
-                string[] b = new string[columsLen];
-                for (int col = 0; col < columsLen; col++)
-                    b[col] = table.Columns[col].ColumnName;
-                a.Add(b);
+                List<string[]> rows = new List<string[]>();
+                int columnCount = table.Columns.Count;
+                string[] cells = new string[columnCount];
+                for (int col = 0; col < columnCount; col++)
+                    cells[col] = table.Columns[col].ColumnName;
+                rows.Add(cells);
                 for (int row = 0; row < table.Rows.Count; row++)
                 {
-                    b = new string[columsLen];
-                    for (int col = 0; col < columsLen; col++)
-                        b[col] = table.Rows[row][col].ToString();
-                    a.Add(b);
+                    cells = new string[columnCount];
+                    for (int col = 0; col < columnCount; col++)
+                        cells[col] = table.Rows[row][col].ToString();
+                    rows.Add(cells);
                 }
-                return jss.Serialize(a);
+                return jss.Serialize(rows);
             }
             return "";
         }
@@ -172,25 +171,25 @@ namespace HttpHelper
             if (ds != null && ds.Tables[0].Rows.Count > 0)
             {
                 var jss = new JavaScriptSerializer() { MaxJsonLength = int.MaxValue };
-                List<string> strs = new List<string>();
+                List<string> tableJsons = new List<string>();
                 for (int i = 0; i < ds.Tables.Count; i++)
                 {
-                    List<string[]> a = new List<string[]>();
-                    int columsLen = ds.Tables[i].Columns.Count;
-                    string[] b = new string[columsLen];
-                    for (int col = 0; col < columsLen; col++)
-                        b[col] = ds.Tables[i].Columns[col].ColumnName;
-                    a.Add(b);
+                    List<string[]> rows = new List<string[]>();
+                    int columnCount = ds.Tables[i].Columns.Count;
+                    string[] cells = new string[columnCount];
+                    for (int col = 0; col < columnCount; col++)
+                        cells[col] = ds.Tables[i].Columns[col].ColumnName;
+                    rows.Add(cells);
                     for (int row = 0; row < ds.Tables[i].Rows.Count; row++)
                     {
-                        b = new string[columsLen];
-                        for (int col = 0; col < columsLen; col++)
-                            b[col] = ds.Tables[i].Rows[row][col].ToString();
-                        a.Add(b);
+                        cells = new string[columnCount];
+                        for (int col = 0; col < columnCount; col++)
+                            cells[col] = ds.Tables[i].Rows[row][col].ToString();
+                        rows.Add(cells);
                     }
-                    strs.Add(jss.Serialize(a));
+                    tableJsons.Add(jss.Serialize(rows));
                 }
-                return jss.Serialize(strs);
+                return jss.Serialize(tableJsons);
             }
             return "";
         }
@@ -203,13 +202,13 @@ namespace HttpHelper
             if (dt.Rows.Count > 0)
             {
                 var jss = new JavaScriptSerializer() { MaxJsonLength = int.MaxValue };
-                Dictionary<string, string> parent = new Dictionary<string, string>();
+                Dictionary<string, string> firstRow = new Dictionary<string, string>();
  
                 for (int i = 0; i < dt.Columns.Count; i++)
                 {
-                    parent.Add(dt.Columns[i].ColumnName,dt.Rows[0][i].ToString());
+                    firstRow.Add(dt.Columns[i].ColumnName,dt.Rows[0][i].ToString());
                 }
-                return jss.Serialize(parent);
+                return jss.Serialize(firstRow);
             }
             return "";
         }
