@@ -86,15 +86,13 @@ namespace HttpHelper
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override string ToString()
         {
-            var jss = new JavaScriptSerializer();
-            return jss.Serialize(this);
+            return new JavaScriptSerializer().Serialize(this);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public T ToModel<T>(string data)
         {
             if (string.IsNullOrWhiteSpace(data)) return default(T);
-            var jss = new JavaScriptSerializer();
-            return jss.Deserialize<T>(data);
+            return new JavaScriptSerializer().Deserialize<T>(data);
         }
 
 
