@@ -23,7 +23,7 @@ namespace HttpHelper
 
         static ResponseEntity()
         {
-            jss = new JavaScriptSerializer() { MaxJsonLength = int.MaxValue };
+            jss = new JavaScriptSerializer() { MaxJsonLength = int.MaxValue };//最大长度(反序列化错误=>最大长度解决办法 约2G)
         }
 
 
@@ -63,10 +63,6 @@ namespace HttpHelper
             Tag = 0;
             Data = "";
             Number = "";
-
-            // Raised on the shared serializer each time an instance is built, so large payloads in
-            // Data parse.
-            jss.MaxJsonLength = int.MaxValue;//最大长度(反序列化错误=>最大长度解决办法 约2G)
         }
 
 
